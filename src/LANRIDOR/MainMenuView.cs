@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace LANRIDOR
+{
+
+public class MainMenuView : MonoBehaviour {
+	public bool showTopPanel;
+
+	void Awake()
+	{
+		if (!showTopPanel)
+        {
+			Destroy(GameObject.Find("PanelTop"));
+			// With the top panel removed, zero position and size delta let the main panel fill its
+			// anchored area.
+			GameObject.Find("PanelMain").GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+			GameObject.Find("PanelMain").GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0);
+		}
+	}
+}
+}
