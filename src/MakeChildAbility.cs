@@ -42,9 +42,9 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
     public override void Act()
     {
         base.Act();
-        List<AllyAbility> allies = getAllysAbility.allies;
-        // Drops allies already used for a birth or that are still active children; this mutates
-        // the shared allies list, not a copy.
+        List<AllyAbility> allies = new List<AllyAbility>(getAllysAbility.allies);
+        // Drops allies already used for a birth or that are still active children from a copy,
+        // so the group itself keeps them.
         allies.RemoveAll(o => o.iFuckedWithYou || (o.GetAbility<ChildAbility>() != null && o.GetAbility<ChildAbility>().active));
         var ally = allies.RandomItem();
         if (ally != null && home != null)

@@ -205,8 +205,8 @@ public class MapLegendController : MonoBehaviour
             {
                 newObject.isPlayer = targetAnimal == Player.Instance;
                 newObject.objectAnimal = targetAnimal;
-                // Death of a tracked animal removes its list entry through the Health event; the
-                // mark object itself is left in place.
+                // Death of a tracked animal removes its list entry and its mark through the Health
+                // event.
                 targetAnimal.mapMark = mark_go;
 
                 var aHealth = targetAnimal.GetAbility<Health>();
@@ -233,6 +233,10 @@ public class MapLegendController : MonoBehaviour
                         // Breaking right after Remove keeps the foreach from running on with a
                         // changed list.
                         mapObjectsList.Remove(mapObject);
+                        if (mapObject.mapMark != null)
+                        {
+                            Destroy(mapObject.mapMark.gameObject);
+                        }
                         break;
                     }
                 }

@@ -119,11 +119,12 @@ public class MoveAbility : BaseMoveAbility
         }
         // Only the flattened forward direction is used, so tilt never adds vertical velocity.
         totalVelocity = animal.animalTransform.forward.XZ().normalized * moveDirection.z * moveSpeed * speedMultiplier * angle;
+        trimmedVelocity = CheckContactedAnimals();
 
         if (animal.cc != null)
-            animal.cc.Move(totalVelocity * refreshTime);
+            animal.cc.Move(trimmedVelocity * refreshTime);
         else
-            animal.rb.velocity = totalVelocity + animal.rb.velocity.Y();
+            animal.rb.velocity = trimmedVelocity + animal.rb.velocity.Y();
         
         animal.animalTransform.eulerAngles += Vector3.up * moveDirection.x * rotateSpeed * refreshTime;
     }

@@ -46,9 +46,8 @@ public class SimpleSwipe : MonoBehaviour {
 				mousePrevY = mouseCurrY;
 			}
 			if (Input.GetMouseButtonUp (0)) {
-				// Releasing the button switches tracking off entirely, and only SetIsOn(true)
-				// turns it back on.
-				isOn = false;
+				// Releasing the button ends the press; swiping stays on for the next one.
+				b = false;
 				dy = 0;
 				dx = 0;
 

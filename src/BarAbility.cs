@@ -1,0 +1,6 @@
+[System.Serializable]
+public class BarAbility
+{
+    public StatBar bar;
+    public StatAbility ability;
+}

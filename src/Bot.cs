@@ -1,0 +1,4 @@
+public class Bot : Animal
+{
+    public bool mustLookOnTarget;
+}

@@ -1,0 +1,5 @@
+public enum InterfaceTypes
+{
+    Any,
+    Classic
+}

@@ -1,0 +1,7 @@
+public enum LegendPointType
+{
+    Player,
+    Ally,
+    Enemy,
+    Home
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Mannequin : MonoBehaviour
+{
+    public CustomizeMaterialAbility mainCustomize;
+}

@@ -1,0 +1,1 @@
+public enum TaskType { None, FindFemale, GetChildToAGroup, MoveFemaleToHome, MakeAChild }

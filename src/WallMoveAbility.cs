@@ -1,0 +1,7 @@
+public class WallMoveAbility : BaseMoveAbility
+{
+    public void FallOff()
+    {
+        GetAbility<ChangeMoveTypeAbility>().ChangeMoveType(GetAbility<MoveAbility>());
+    }
+}
