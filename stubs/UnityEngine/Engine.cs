@@ -256,10 +256,10 @@ public static class Engine
             if (c is MonoBehaviour mb && mb.awoken)
                 Call(mb, "OnDestroy");
         }
-        foreach (var c in all)
+        foreach (var c in all.Where(c => c != null))
         {
-            if (c != null)
-                c.destroyed = c.go.destroyed |= o is GameObject;
+            c.destroyed = true;
+            c.go.destroyed |= o is GameObject;
         }
         o.destroyed = true;
         if (o is GameObject go)

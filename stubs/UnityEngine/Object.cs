@@ -45,7 +45,7 @@ public class Object
 
     public static void Destroy(Object obj, float t = 0f) => Engine.QueueDestroy(obj, t);
     public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-    public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().Find(c => true);
+    public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
 }
 
 public sealed class GameObject : Object
@@ -176,7 +176,7 @@ public class Transform : Component
         set => rotation = Quaternion.Euler(value);
     }
 
-    public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
+    internal Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
     public Vector3 forward => rotation * Vector3.forward;
     public Vector3 up => rotation * Vector3.up;
     public Vector3 right => rotation * Vector3.right;
