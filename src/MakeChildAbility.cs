@@ -172,6 +172,7 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
             Done();
 
         moveAbility.RemoveDeactivator(this);
+        RemoveDeactivator(this);
         // Clears every home activator so the ability needs a new home contact before acting again.
         while (activators.Count > 0)
         {
