@@ -82,12 +82,12 @@ public class Animal : MonoBehaviour
         {
             return;
         }
+        fallSpeed += Physics.gravity.y * Time.fixedDeltaTime;
+        cc.Move(Vector3.up * fallSpeed * Time.fixedDeltaTime);
         if (cc.isGrounded)
         {
             fallSpeed = 0;
         }
-        fallSpeed += Physics.gravity.y * Time.fixedDeltaTime;
-        cc.Move(Vector3.up * fallSpeed * Time.fixedDeltaTime);
     }
 
     private void OnCollisionEnter(Collision col)

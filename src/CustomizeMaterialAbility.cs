@@ -8,6 +8,7 @@ public class CustomizeMaterialAbility : CustomizeAbillity
     public override void SetCustom(int index)
     {
         base.SetCustom(index);
-        targetRenderer.material = materials[index];
+        if (index >= 0)
+            targetRenderer.material = materials[index];
     }
 }

@@ -189,20 +189,28 @@ public class GroupTests : SceneTest
     [Fact]
     public void ShopMannequinWearsPlayersSkin()
     {
-        var go = new GameObject("Item");
-        go.SetActive(false);
-        var item = go.AddComponent<ShopItem>();
-        var skin = go.AddComponent<CustomizeMaterialAbility>();
-        skin.targetRenderer = go.AddComponent<MeshRenderer>();
-        skin.materials = new[] { new Material(), new Material() };
-        item.mannequin = go.AddComponent<Mannequin>();
-        item.mannequin.mainCustomize = skin;
-        var checker = go.AddComponent<DeadAnimalChecker>();
-        checker.deadAnimalItem = item;
-        checker.playerCustomize = go.AddComponent<CustomizeMaterialAbility>();
-        checker.playerCustomize.selected = 1;
-        go.SetActive(true);
-        Engine.Frame();
-        Assert.Same(skin.materials[1], skin.targetRenderer.sharedMaterial);
+        foreach (var (selected, worn) in new[] { (1, 1), (-1, 2) })
+        {
+            var go = new GameObject("Item");
+            go.SetActive(false);
+            var item = go.AddComponent<ShopItem>();
+            var skin = go.AddComponent<CustomizeMaterialAbility>();
+            skin.targetRenderer = go.AddComponent<MeshRenderer>();
+            skin.materials = new[] { new Material(), new Material(), new Material() };
+            skin.targetRenderer.sharedMaterial = skin.materials[2];
+            item.mannequin = go.AddComponent<Mannequin>();
+            item.mannequin.mainCustomize = skin;
+            var checker = go.AddComponent<DeadAnimalChecker>();
+            checker.deadAnimalItem = item;
+            checker.playerCustomize = go.AddComponent<CustomizeMaterialAbility>();
+            checker.playerCustomize.selected = selected;
+            var log = new System.IO.StringWriter();
+            System.Console.SetError(log);
+            go.SetActive(true);
+            Engine.Frame();
+            Assert.Empty(log.ToString());
+            Assert.Equal(selected, skin.selected);
+            Assert.Same(skin.materials[worn], skin.targetRenderer.sharedMaterial);
+        }
     }
 }

@@ -69,7 +69,7 @@ public class InterfaceTests : SceneTest
     }
 
     [Fact]
-    public void MapLegendListsTheModesPointsAndMarksFollowAnimals()
+    public void MapLegendListsTheModesPointsAndMarksAnimalsUntilTheyDie()
     {
         new GameObject("Map").AddComponent<MapController>().cameraHeight = 50;
         new GameObject("UI").AddComponent<InterfaceChanger>();

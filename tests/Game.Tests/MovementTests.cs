@@ -76,18 +76,20 @@ public class MovementTests : SceneTest
         fly.rotateSpeed = 90;
         typeof(FlyAbility).GetField("groundLayerMask", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fly, (LayerMask)1);
         Func<(bool, bool, bool, bool, bool)> state = () => (fly.active, move.active, p.useGravity, up.gameObject.activeSelf, down.gameObject.activeSelf);
-        Engine.Frame();
+        Engine.Run(1);
         Assert.Equal((false, true, true, true, false), state());
         Demo.Click(up);
         Assert.Equal((true, false, false, false, false), state());
         p.Joystick = new Vector3(1, 1, 1);
         Engine.Run(1);
-        Assert.Equal((88.2, 5.4, 3.48), (R(p.transform.eulerAngles.y), R(p.transform.position.y), R(p.transform.position.XZ().magnitude)));
+        Assert.Equal((88.2, 4.9, 3.48), (R(p.transform.eulerAngles.y), R(p.transform.position.y), R(p.transform.position.XZ().magnitude)));
         fly.trigger.OnTriggerEnter(ground);
         Assert.Equal((true, false, false, false, true), state());
         Demo.Click(down);
         Assert.Equal((false, true, true, true, false), state());
-        Engine.Run(2);
+        Engine.Run(0.5f);
+        Assert.Equal(3.62, R(p.transform.position.y));
+        Engine.Run(0.6f);
         Assert.Equal(0, p.transform.position.y);
     }
 
@@ -122,7 +124,7 @@ public class MovementTests : SceneTest
     {
         var jump = AbilityTests.Spawn<T>(r =>
         {
-            Demo.Child<MoveAbility>(r, "M");
+            Demo.Child<MoveAbility>(r, "M").moveSpeed = 4;
             Demo.Child<LongJumpAbility>(r, "J").refreshTime = 0.02f;
             var bar = Demo.Child<Endurance>(r, "E").statBar = Demo.Child<StatBar>(r, "Bar");
             bar.image = bar.gameObject.AddComponent<Image>();
@@ -141,14 +143,17 @@ public class MovementTests : SceneTest
         var jump = Jumper<Player>(0);
         var p = jump.animal.transform;
         Func<(bool, bool, bool)> state = () => (jump.active, jump.GetAbility<MoveAbility>().active, jump.jumpButton.gameObject.activeSelf);
-        Engine.Frame();
+        ((Player)jump.animal).Joystick = new Vector3(0, 1, 0);
+        Engine.Run(2);
+        ((Player)jump.animal).Joystick = Vector3.zero;
+        Engine.Run(1);
         Assert.Equal((false, true, true), state());
+        float top = 0, from = p.position.z, start = Time.time;
         Demo.Click(jump.jumpButton);
         Assert.Equal((true, false, false), state());
-        float top = 0;
-        for (; jump.active && Time.time < 5; top = Mathf.Max(top, p.position.y))
+        for (; jump.active && Time.time < 10; top = Mathf.Max(top, p.position.y))
             Engine.Frame();
-        Assert.Equal((0.64, 0, 4.33, 90.4), (R(top), R(p.position.y), R(p.position.z), R(jump.GetAbility<Endurance>().Value)));
+        Assert.Equal((8, 0.69, 0, 4.5, 0.52, 90), (R(from), R(top), R(p.position.y), R(p.position.z - from), R(Time.time - start), R(jump.GetAbility<Endurance>().Value)));
         Assert.Equal((false, true, true), state());
     }
 
