@@ -39,7 +39,7 @@ public class Demo
         return stat;
     }
 
-    static Button MakeButton(GameObject canvas, ActiveAbility ability)
+    public static Button MakeButton(GameObject canvas, ActiveAbility ability)
     {
         ability.button = Child<Button>(canvas, ability.name + "Button");
         ability.button.onClick.AddListener(ability.Act);
@@ -55,10 +55,12 @@ public class Demo
         return box;
     }
 
+    public static BoxCollider Ground() => Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+
     public static Demo Build()
     {
         var demo = new Demo();
-        Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+        Ground();
         demo.waterBox = Box("Water", new Vector3(0, -0.4f, 12), new Vector3(10, 1, 4), true);
         demo.waterBox.gameObject.layer = LayerMask.NameToLayer("Water");
 

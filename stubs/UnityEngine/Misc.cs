@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Time, Input, Screen, PlayerPrefs, Debug, attributes, Animator, audio,
-// sprites, renderers, materials and SceneManager.
+// sprites, renderers and materials.
 using System;
 using System.Collections.Generic;
 using System.IO;

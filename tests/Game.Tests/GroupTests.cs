@@ -17,8 +17,7 @@ public class GroupTests : SceneTest
     static T Btn<T>(GameObject root, string name) where T : ActiveAbility
     {
         var a = Demo.Child<T>(root, name);
-        a.button = Demo.Child<Button>(root, name + "B");
-        a.button.onClick.AddListener(a.Act);
+        Demo.MakeButton(root, a);
         return a;
     }
 

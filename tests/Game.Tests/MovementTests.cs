@@ -58,7 +58,7 @@ public class MovementTests : SceneTest
     [Fact]
     public void TheFlyAndLandButtonsSwitchMoves()
     {
-        var ground = Demo.Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+        var ground = Demo.Ground();
         var p = AbilityTests.Spawn<Player>(r =>
         {
             Demo.Child<MoveAbility>(r, "M");
@@ -139,7 +139,7 @@ public class MovementTests : SceneTest
     [Fact]
     public void LongJumpFliesAnArc()
     {
-        Demo.Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+        Demo.Ground();
         var jump = Jumper<Player>(0);
         var p = jump.animal.transform;
         Func<(bool, bool, bool)> state = () => (jump.active, jump.GetAbility<MoveAbility>().active, jump.jumpButton.gameObject.activeSelf);

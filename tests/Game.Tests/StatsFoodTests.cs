@@ -14,7 +14,7 @@ public class StatsFoodTests : SceneTest
 
     static GrabAbility Grabber(out Ability walk)
     {
-        Demo.Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+        Demo.Ground();
         var root = new GameObject("Wolf");
         root.SetActive(false);
         root.AddComponent<Player>();
@@ -24,8 +24,7 @@ public class StatsFoodTests : SceneTest
         grab.mouth = new GameObject("Mouth").transform;
         grab.mouth.SetParent(root.transform);
         grab.mouth.localPosition = new Vector3(0, 1, 1);
-        grab.button = new GameObject("GrabButton").AddComponent<Button>();
-        grab.button.onClick.AddListener(grab.Act);
+        Demo.MakeButton(new GameObject("Canvas"), grab);
         grab.buttonImage = grab.button.gameObject.AddComponent<Image>();
         grab.grabSprite = new Sprite();
         grab.releaseSprite = new Sprite();
