@@ -58,9 +58,8 @@ public class ActiveAbility : Ability {
 
     protected override void OnActivate() {
         base.OnActivate();
-        // Button changes apply only to the player's animal; OnActivate uses the button without a
-        // null check, unlike OnDeactivate.
-        if (animal == Player.Instance) {
+        // Button changes apply only to the player's animal and only when it has a button.
+        if (animal == Player.Instance && button != null) {
             if (changeInteractableValue) {
                 button.interactable = true;
             }

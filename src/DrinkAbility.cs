@@ -45,6 +45,7 @@ public class DrinkAbility : ActiveAbility, IItemChecker
         // The ray starts at this component's pivot, so the pivot height decides where the water
         // surface is looked for.
         raycasted = Physics.Raycast(ray, out hit, raycastDistance, raycastLayerMask, QueryTriggerInteraction.Collide);
+        UpdateState();
     }
 
     protected override void CheckState()

@@ -64,6 +64,11 @@ public class LongJumpAbility : PassiveAbility {
             AddDeactivator(this);
         }
         animal.collisionCheckers.Remove(this);
+        // Whatever ended the jump, gravity and collisions come back.
+        animal.useGravity = true;
+        if (animal.cc != null) {
+            animal.cc.detectCollisions = true;
+        }
         foreach (Animator animator in animal.animators) {
             animator.SetBool("fly", false);
             animator.transform.localRotation = Quaternion.identity;

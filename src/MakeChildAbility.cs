@@ -167,7 +167,11 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
         }
 
         if (female != null)
+        {
             getAllysAbility.allies.Remove(female);
+            female.GetAbility<MoveAbility>().RemoveDeactivator(this);
+            female.RemoveDeactivator(this);
+        }
         if (Done != null)
             Done();
 

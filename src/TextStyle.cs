@@ -52,7 +52,8 @@ public class TextStyle : MonoBehaviour {
 		text.fontSize = style.textSize;
 		text.color = style.textColor;
 
-		shadow = GetComponent<Shadow> ();
+		// An Outline is a Shadow too, so only a plain Shadow counts as the shadow.
+		shadow = System.Array.Find (GetComponents<Shadow> (), s => s.GetType () == typeof (Shadow));
 		if (style.useShadow) {
 			if (shadow == null)
 				shadow = gameObject.AddComponent<Shadow> ();

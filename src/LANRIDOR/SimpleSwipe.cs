@@ -29,6 +29,8 @@ public class SimpleSwipe : MonoBehaviour {
 			mousePrevY = 0;
 			dy = 0;
 			dx = 0;
+			this.b = false;
+			dt = 0;
 		}
 	}
 

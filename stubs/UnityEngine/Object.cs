@@ -121,6 +121,7 @@ public class Component : Object
     public GameObject gameObject => go;
     public Transform transform => go.transform;
     public T GetComponent<T>() => go.GetComponent<T>();
+    public T[] GetComponents<T>() => go.components.OfType<T>().ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 

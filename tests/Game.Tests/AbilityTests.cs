@@ -42,6 +42,9 @@ public class AbilityTests : SceneTest
         Array.ForEach(items, o => GameObject.Destroy(o));
         Engine.Run(0.04f);
         Assert.True(hidden());
+        a.button = null;
+        a.AddActivator(b);
+        Assert.True(a.active);
     }
 
     [Fact]

@@ -135,6 +135,7 @@ public class GroupTests : SceneTest
         Assert.True(kids.All(k => k.home == home && k.parentFemale == a.animal && M.deactivators.Contains(k)));
         Assert.Equal(1, done);
         Assert.Same(c, G.allies.Single());
+        Assert.True(a.active && a.GetAbility<MoveAbility>().active);
         Assert.True(d.eat.button.gameObject.activeSelf);
     }
 

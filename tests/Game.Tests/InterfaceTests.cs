@@ -139,6 +139,11 @@ public class InterfaceTests : SceneTest
         Shadow shadow = go.GetComponent<Shadow>(), outline = go.GetComponent<Outline>();
         Assert.Equal((Color.white, new Vector2(2, -2)), (shadow.effectColor, shadow.effectDistance));
         Assert.Equal((Color.grey, new Vector2(1, 1)), (outline.effectColor, outline.effectDistance));
+        Object.DestroyImmediate(shadow);
+        var style = go.GetComponent<TextStyle>();
+        style.isTest = true;
+        Engine.Frame();
+        Assert.Equal(new[] { Color.grey, Color.white }, style.GetComponents<Shadow>().Select(s => s.effectColor));
     }
 
     [Fact]
@@ -190,6 +195,14 @@ public class InterfaceTests : SceneTest
             Engine.Frame();
             Assert.Equal(0, swipe.dx);
         }
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        swipe.SetIsOn(false);
+        Input.SetMouseButton(0, false);
+        Engine.Frame();
+        swipe.SetIsOn(true);
+        Engine.Frame();
+        Assert.Equal(0, swipe.dx);
     }
 
     [Fact]

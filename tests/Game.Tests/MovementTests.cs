@@ -173,5 +173,6 @@ public class MovementTests : SceneTest
         j[2].AddDeactivator(j[0]);
         j[2].RemoveDeactivator(j[0]);
         Assert.False(j[0].active || j[1].active || j[2].active);
+        Assert.True(j.All(x => x.animal.cc.detectCollisions));
     }
 }

@@ -134,6 +134,9 @@ public class StatsFoodTests : SceneTest
         demo.player.transform.position = new Vector3(0, 0, 10.5f);
         demo.Frames(0.1f);
         Assert.False(demo.drink.active);
+        demo.drink.raycastDistance = 1;
+        demo.Frames(0.1f);
+        Assert.True(demo.drink.active);
     }
 
     [Fact]
