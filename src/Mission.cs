@@ -15,6 +15,8 @@ public class Mission : MonoBehaviour {
 
 	[NonSerialized]
 	private bool initialized;
+	[NonSerialized]
+	private TaskType previousTaskType;
 
 	/// <summary>
 	/// Resolves to the manager's current mission rather than the static field.
@@ -59,13 +61,13 @@ public class Mission : MonoBehaviour {
 	private void Generate () {
 		// Task size grows with the square root of difficulty, so difficulty 10 gives 3.
 		int v = PlayerPrefs.GetInt("difficulty", 1);
-		TaskType previousTaskType = TaskType.None;
 
 		TaskType taskType = TaskType.None;
 
 		// Redraws until something other than None comes out, so the available list must hold a
-		// non-None type.
-		while (taskType == TaskType.None || taskType == previousTaskType) {
+		// non-None type; the previous type is redrawn only while another type is available.
+		while (taskType == TaskType.None || (taskType == previousTaskType
+			&& availableTasksToGenerate.Any(t => t != TaskType.None && t != previousTaskType))) {
 			taskType = availableTasksToGenerate.RandomItem();
 		}
 

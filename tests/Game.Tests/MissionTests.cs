@@ -76,5 +76,10 @@ public class MissionTests : SceneTest
         Assert.True(Mission.Progress(MakeAChild, 3));
         Assert.Equal(2, b.tasks.Count);
         Assert.Equal(1, b.currentTask);
+        b.availableTasksToGenerate = new[] { MakeAChild, FindFemale };
+        for (int i = 0; i < 20; i++)
+            Assert.True(Mission.Progress(b.tasks[b.currentTask].type, 3));
+        for (int i = 2; i < b.tasks.Count; i++)
+            Assert.NotEqual(b.tasks[i - 1].type, b.tasks[i].type);
     }
 }
