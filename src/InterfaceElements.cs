@@ -24,7 +24,7 @@ public class InterfaceElements
         foreach (GameObject go in StartGameObjects)
         {
             // Unity's bool conversion skips destroyed or unassigned objects.
-            if ((bool)go)
+            if (go)
             {
                 go.SetActive(isActive);
             }

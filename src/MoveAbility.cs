@@ -74,7 +74,7 @@ public class MoveAbility : BaseMoveAbility
         {
             if(pathFindAbility.TargetReached && pathFindAbility.target != null)
             {
-                var newRot = Quaternion.LookRotation(((pathFindAbility.target.position - transform.position)).XZ(), Vector3.up);
+                var newRot = Quaternion.LookRotation((pathFindAbility.target.position - transform.position).XZ(), Vector3.up);
                 // rotateSpeed is degrees per second; dividing by 90 turns it into a lerp fraction
                 // per refresh.
                 animal.animalTransform.rotation = Quaternion.Lerp(animal.animalTransform.rotation, newRot, refreshTime * rotateSpeed / 90);
