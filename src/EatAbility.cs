@@ -77,10 +77,7 @@ public class EatAbility : ActiveAbility, IItemChecker
                     health.Value += currentEating * currentFood.healthRestore;
 
                 if(satiety != null)
-                {
-                    float satietyRestore = currentEating * currentFood.satietyRestore;
-                    satiety.Value += satietyRestore;
-                }
+                    satiety.Value += currentEating * currentFood.satietyRestore;
                     
                 if (venom != null)
                     venom.Value += currentEating * currentFood.healthRestore;

@@ -271,8 +271,7 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
     {
         if (pathFindAbility.active)
         {
-            var dir = pathFindAbility.moveDirection;
-            moveDirection = dir;
+            moveDirection = pathFindAbility.moveDirection;
         }
 
         // Assumes a bot-controlled animal is a Bot; turns toward the target only after arrival.

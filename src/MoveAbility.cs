@@ -31,7 +31,6 @@ public class MoveAbility : BaseMoveAbility
             Ray ray = new Ray(animal.animalTransform.position + animal.animalTransform.up * 0.2f, -animal.animalTransform.up);
             if (Physics.Raycast(ray, out hit, 10f, layerMask, QueryTriggerInteraction.Ignore))
             {
-                var newUp = Vector3.Lerp(animal.animalTransform.up, hit.normal, Time.deltaTime * 8);
                 var newFwd = Vector3.Lerp(animal.animalTransform.forward, Vector3.Cross(animal.animalTransform.right, hit.normal), Time.deltaTime * 8);
                 // Caps the forward y component so steep slopes cannot pitch the animal too far
                 // upward.
@@ -45,7 +44,6 @@ public class MoveAbility : BaseMoveAbility
                 ray.direction = Vector3.down;
                 if (Physics.Raycast(ray, out hit, 10f, layerMask, QueryTriggerInteraction.Ignore))
                 {
-                    var newUp = Vector3.Lerp(animal.animalTransform.up, hit.normal, Time.deltaTime * 8);
                     var newFwd = Vector3.Lerp(animal.animalTransform.forward, Vector3.Cross(animal.animalTransform.right, hit.normal), Time.deltaTime * 8);
                     newFwd.y = Mathf.Min(newFwd.y, maxUpCoefficient);
                     animal.animalTransform.LookAt(animal.animalTransform.position + newFwd, Vector3.up);
@@ -65,9 +63,7 @@ public class MoveAbility : BaseMoveAbility
     {
         if (pathFindAbility.active)
         {
-
-            var newDirection = pathFindAbility.moveDirection;
-            moveDirection = newDirection.XZ();
+            moveDirection = pathFindAbility.moveDirection.XZ();
         }
 
         if ((animal as Bot).mustLookOnTarget)
