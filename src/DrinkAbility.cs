@@ -40,7 +40,7 @@ public class DrinkAbility : ActiveAbility, IItemChecker
     {
         base.Update();
 
-        var ray = new Ray(transform.position, -Vector3.up * 1);
+        var ray = new Ray(transform.position, -Vector3.up);
         RaycastHit hit;
         // The ray starts at this component's pivot, so the pivot height decides where the water
         // surface is looked for.

@@ -115,7 +115,7 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
         UIController.Instance.FadeTo(Color.black, 1f);
         // Controls stay disabled while the screen is black; they come back as the fade out starts.
         yield return new WaitForSeconds(4f);
-        UIController.Instance.FadeTo(new Color(0, 0, 0, 0), 1f);
+        UIController.Instance.FadeTo(Color.clear, 1f);
         UIController.Instance.SetControlButtons(true);
 
         if (useEggs)
@@ -153,7 +153,7 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
                 eggs.RemoveAt(0);
             }
 
-            UIController.Instance.FadeTo(new Color(0, 0, 0, 0), 1f);
+            UIController.Instance.FadeTo(Color.clear, 1f);
             UIController.Instance.SetControlButtons(true);
         }
         else

@@ -13,8 +13,8 @@ public class MainMenuView : MonoBehaviour {
 			Destroy(GameObject.Find("PanelTop"));
 			// With the top panel removed, zero position and size delta let the main panel fill its
 			// anchored area.
-			GameObject.Find("PanelMain").GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
-			GameObject.Find("PanelMain").GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0);
+			GameObject.Find("PanelMain").GetComponent<RectTransform>().localPosition = Vector3.zero;
+			GameObject.Find("PanelMain").GetComponent<RectTransform>().sizeDelta = Vector2.zero;
 		}
 	}
 }

@@ -7,6 +7,8 @@ public struct Vector2(float x, float y)
 {
     public float x = x;
     public float y = y;
+
+    public static Vector2 zero => new Vector2(0, 0);
 }
 
 public struct Vector3(float x, float y, float z)
@@ -159,6 +161,7 @@ public struct Color(float r, float g, float b, float a)
     public float b = b;
     public float a = a;
 
+    public static Color clear => new Color(0, 0, 0, 0);
     public static Color black => new Color(0, 0, 0, 1);
     public static Color white => new Color(1, 1, 1, 1);
     public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
