@@ -125,8 +125,9 @@ public static class Physics
                     far = o < min[i] || o > max[i] ? float.NegativeInfinity : far;
                     continue;
                 }
-                float t1 = Mathf.Min((min[i] - o) / d, (max[i] - o) / d);
-                far = Mathf.Min(far, Mathf.Max((min[i] - o) / d, (max[i] - o) / d));
+                float tMin = (min[i] - o) / d, tMax = (max[i] - o) / d;
+                float t1 = Mathf.Min(tMin, tMax);
+                far = Mathf.Min(far, Mathf.Max(tMin, tMax));
                 if (t1 > near)
                 {
                     near = t1;
